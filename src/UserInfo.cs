@@ -1974,8 +1974,8 @@ namespace iNetNetAUTH
         /// </summary>
         public string DecryptData(string strData)
         {
-            byte[] keyArray = { 0x0, 0x0, 0x0, 0x0, 0x0, 0x0, 0x0, 0x0 }; // placeholder: set the real key
-            byte[] initVectorArray = { 0x0, 0x0, 0x0, 0x0, 0x0, 0x0, 0x0, 0x0 }; // placeholder: set the real IV
+            byte[] keyArray = { 0x11, 0x22, 0x33, 0x44, 0x55, 0x66, 0x77, 0x88 };
+            byte[] initVectorArray = { 0x11, 0x22, 0x33, 0x44, 0x55, 0x66, 0x77, 0x88 };
             byte[] inputByteArray = Convert.FromBase64String(strData);
 
             System.Security.Cryptography.DESCryptoServiceProvider des = new System.Security.Cryptography.DESCryptoServiceProvider();
@@ -1997,8 +1997,8 @@ namespace iNetNetAUTH
         /// </summary>
         public string Encrypting(string sDatatoEncrypt)
         {
-            byte[] keyArray = { 0x0, 0x0, 0x0, 0x0, 0x0, 0x0, 0x0, 0x0 }; // placeholder: set the real key
-            byte[] initVectorArray = { 0x0, 0x0, 0x0, 0x0, 0x0, 0x0, 0x0, 0x0 }; // placeholder: set the real IV
+            byte[] keyArray = { 0x11, 0x22, 0x33, 0x44, 0x55, 0x66, 0x77, 0x88 };
+            byte[] initVectorArray = { 0x11, 0x22, 0x33, 0x44, 0x55, 0x66, 0x77, 0x88 };
             System.Security.Cryptography.DESCryptoServiceProvider des = new System.Security.Cryptography.DESCryptoServiceProvider();
             System.Security.Cryptography.ICryptoTransform encrytor = des.CreateEncryptor(keyArray, initVectorArray);
             byte[] inputByteArray = System.Text.Encoding.UTF8.GetBytes(sDatatoEncrypt);

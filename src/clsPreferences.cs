@@ -1,7 +1,7 @@
 using System;
 using System.Data;
 using GenericDBManipulation;
-using GenericBL;
+using FT.GenericBL;
  
 namespace iNetNetAUTH
 { 
