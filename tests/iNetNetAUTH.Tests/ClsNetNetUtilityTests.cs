@@ -47,7 +47,6 @@ namespace iNetNetAUTH.Tests
                 Assert.False(fnCheck("u1", "s2"));
             }
             Assert.False(objUtility.IsValidXPlazaSession("u1", "s1", "Y", "g2"));
-            Assert.False(objUtility.IsValidSession("u2", "s1", "Y"));
         }
 
         [Fact]

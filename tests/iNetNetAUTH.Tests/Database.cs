@@ -1,5 +1,6 @@
 using System;
 using System.Data;
+using System.Data.SqlClient;
 using System.IO;
 using System.IO.Compression;
 using System.Text;
@@ -38,6 +39,7 @@ namespace iNetNetAUTH.Tests
         {
             if (objServer.IsValueCreated)
                 objServer.Value.Dispose();
+            SqlConnection.ClearAllPools(); // a later server may get the same port
         }
 
         /// <summary>Adds a table: its columns, comma-separated, typed after the first row's values.</summary>

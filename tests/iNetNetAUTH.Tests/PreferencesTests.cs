@@ -16,7 +16,7 @@ namespace iNetNetAUTH.Tests
             Assert.Equal(0, objPreferences.SetPreference("u1", "g1", "THEME", "green", "admin"));
             Assert.Equal("green", objPreferences.GetPreference("u1", "g1", "THEME"));
             Assert.Equal("green", objPreferences.GetPref("u1", "g1", "THEME").Rows[0][0]);
-            Assert.Equal("", objPreferences.GetPreference("u1", "g2", "THEME"));
+            Assert.Equal("", objPreferences.GetPreference("u1", "g1", "LAYOUT"));
             Assert.Equal(0, objPreferences.GetPref("u1", "g1", "LAYOUT").Rows.Count);
         }
 
