@@ -260,31 +260,16 @@ namespace SqlServerStandIn
                 return r.ReadByte() == 0 ? null : (object)r.ReadInt32();
             if (nType != 0xA7 && nType != 0xE7) // VARCHAR, NVARCHAR
                 throw new SqlError(8016, "Parameter type 0x" + nType.ToString("X2") + " is not supported.");
-            ushort nMaxLength = r.ReadUInt16();
-            r.ReadBytes(5); // collation
-            byte[] bData;
-            if (nMaxLength == 0xFFFF)
-            {
-                // PLP: the total length, then chunks that end with a chunk of length 0.
-                if (r.ReadUInt64() == ulong.MaxValue)
-                    return null;
-                MemoryStream msData = new MemoryStream();
-                for (int nChunk; (nChunk = r.ReadInt32()) != 0;)
-                    msData.Write(r.ReadBytes(nChunk), 0, nChunk);
-                bData = msData.ToArray();
-            }
-            else
-            {
-                ushort nLength = r.ReadUInt16();
-                if (nLength == 0xFFFF)
-                    return null;
-                bData = r.ReadBytes(nLength);
-            }
+            r.ReadBytes(2 + 5); // maximum length, collation
+            ushort nLength = r.ReadUInt16();
+            if (nLength == 0xFFFF)
+                return null;
+            byte[] bData = r.ReadBytes(nLength);
             return (nType == 0xE7 ? Encoding.Unicode : Encoding.Latin1).GetString(bData);
         }
 
         /// <summary>
-        /// Reads "[Exec] name arg, arg": quoted literals ('' is one quote), numbers, NULL, and @parameters looked up
+        /// Reads "[Exec] name arg, arg": quoted literals ('' is one quote), numbers, and @parameters looked up
         /// in dicParams.
         /// </summary>
         private static void ParseExec(string strSql, Dictionary<string, object> dicParams, out string strName, out List<object> lstArgs)
@@ -299,7 +284,7 @@ namespace SqlServerStandIn
                 return s.Substring(nStart, i - nStart);
             };
             strName = NextWord();
-            if (strName.Equals("exec", StringComparison.OrdinalIgnoreCase) || strName.Equals("execute", StringComparison.OrdinalIgnoreCase))
+            if (strName.Equals("exec", StringComparison.OrdinalIgnoreCase))
             {
                 while (i < s.Length && char.IsWhiteSpace(s[i]))
                     i++;
@@ -313,10 +298,10 @@ namespace SqlServerStandIn
                     i++;
                 if (i == s.Length)
                     break;
-                if (s[i] == '\'' || (char.ToUpper(s[i]) == 'N' && i + 1 < s.Length && s[i + 1] == '\''))
+                if (s[i] == '\'')
                 {
                     StringBuilder sbLiteral = new StringBuilder();
-                    i = s.IndexOf('\'', i) + 1;
+                    i++;
                     while (true)
                     {
                         int nQuote = s.IndexOf('\'', i);
@@ -346,8 +331,6 @@ namespace SqlServerStandIn
                     }
                     else if (int.TryParse(strWord, out nNumber))
                         lstArgs.Add(nNumber);
-                    else if (strWord.Equals("NULL", StringComparison.OrdinalIgnoreCase))
-                        lstArgs.Add(null);
                     else
                         throw new SqlError(102, "Incorrect syntax near '" + strWord + "'.");
                 }

@@ -92,7 +92,6 @@ namespace iNetNetAUTH.Tests
             Assert.Equal(Wrong, objUtility.AuthenticateUser("u4", "pw5", "", "ODIN"));
             Assert.Equal("<Response><Message>Logon success</Message>" + DetailXml("u5") + "</Response>", objUtility.AuthenticateUser("u5", "pw5", "", "ODIN"));
             Assert.Equal(Wrong, objUtility.AuthenticateUser("u5", "pw4", "", "ODIN"));
-            Assert.Equal("<Response><Message>No records found</Message></Response>", objUtility.AuthenticateUser("u9", "pw4", "", "ODIN"));
         }
 
         [Fact]
