@@ -307,7 +307,7 @@ namespace iNetNetAUTH
                 int RetVal = 0;
                 string hashKey = "";
 
-                if (ConfigParams.USERINFO_FLAG != null)
+                if (ConfigParams.USERINFO_FLAG == "ON")
                 {
 
                     if (ConfigParams.USERINFO_FLAG == "ON")
@@ -990,7 +990,7 @@ namespace iNetNetAUTH
                 int RetVal = 0;
                 string hashKey = "";
 
-                if (ConfigParams.USERINFO_FLAG != null)
+                if (ConfigParams.USERINFO_FLAG == "ON")
                 {
 
                     if (ConfigParams.USERINFO_FLAG == "ON")

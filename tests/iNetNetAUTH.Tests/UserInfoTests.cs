@@ -53,7 +53,7 @@ namespace iNetNetAUTH.Tests
         [Fact]
         public void LocalSettingsModeTakesAddressesFromSettingsAndStringsFromTheFile()
         {
-            string[] settings = { "CONST_SINGLE_USER_INTERFACE_FLAG", "OFF", "CONST_STR_ODINMANAGER_ID", "om-host",
+            string[] settings = { "CONST_USERINFO_FLAG", "OFF", "CONST_SINGLE_USER_INTERFACE_FLAG", "OFF", "CONST_STR_ODINMANAGER_ID", "om-host",
                 "CONST_VAL_IPADDR_FORMAT", "ipv4", "MgrQueuePath", "mgr-queue",
                 "SendRequestPath", "http://send;http://trans;redis://session", "Configpath", null };
 
