@@ -7,7 +7,7 @@ namespace iNetNetAUTH
 { 
 	public class clsPreferences
 	{
-		private static string strConnection="";
+		private string strConnection="";
 
 		public clsPreferences(string sConnection)
 		{
@@ -130,6 +130,11 @@ namespace iNetNetAUTH
 					{
 						objDataFetcher.CloseConnection();
 					}
+				}
+				if (nErrorStatus != 0)
+				{
+					iNetNetAUTH.ErrorLog.WriteLog("clsPreferences.cs","GetPref",sErrorMsg);
+					return null;
 				}
 				return dt;				
 			}

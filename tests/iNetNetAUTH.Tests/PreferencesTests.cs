@@ -10,6 +10,7 @@ namespace iNetNetAUTH.Tests
         {
             Table("Preferences", "sUserId,sGroupId,sPreferenceCode,sPreferenceValue,sEnteredBy");
             clsPreferences objPreferences = new clsPreferences(ConnectionString);
+            new clsPreferences(Unreachable); // another instance's connection leaves this one's alone
 
             Assert.Equal(0, objPreferences.SetPreference("u1", "g1", "THEME", "Dealer's blue", "admin"));
             Assert.Equal("Dealer's blue", objPreferences.GetPreference("u1", "g1", "THEME"));
@@ -29,9 +30,11 @@ namespace iNetNetAUTH.Tests
 
             Assert.Equal(-1, objPreferences.SetPreference("u1", "g1", "THEME", "green", "admin"));
             Assert.Equal("", objPreferences.GetPreference("u1", "g1", "THEME"));
+            Assert.Null(objPreferences.GetPref("u1", "g1", "THEME"));
             string strEntries = File.ReadAllText(strLog);
             Assert.Contains("clsPreferences.cs | SetPreference", strEntries);
             Assert.Contains("clsPreferences.cs | GetPreference", strEntries);
+            Assert.Contains("clsPreferences.cs | GetPref |", strEntries);
         }
     }
 }
