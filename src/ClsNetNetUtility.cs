@@ -10,7 +10,7 @@ namespace iNetNetAUTH
 {
 	public class ClsNetNetUtility
 	{
-		private static string sConnection="";
+		private string sConnection="";
 		public ClsNetNetUtility( string sConnectString )
 		{
 			sConnection = sConnectString;
@@ -321,7 +321,6 @@ namespace iNetNetAUTH
                                 {
                                     cmd.Parameters.Add("@sGroupId", SqlDbType.VarChar).Value = sGroupId.Trim();
                                 }
-                                cmd.ExecuteNonQuery();
                                 SqlDataAdapter da = new SqlDataAdapter(cmd);
                                 da.Fill(ds);
                                 da.Dispose();
@@ -337,7 +336,6 @@ namespace iNetNetAUTH
                                 cmd.Parameters.Add("@sNewPassword", SqlDbType.VarChar).Value = sNewPassword.Trim();
                                 cmd.Parameters.Add("@sPasswordFromDB", SqlDbType.VarChar).Value = sDBPass.Trim().Trim();
                                 cmd.Parameters.Add("@nCategory", SqlDbType.Int).Value = nDealerCategory;
-                                cmd.ExecuteNonQuery();
                                 SqlDataAdapter da = new SqlDataAdapter(cmd);
                                 da.Fill(ds);
                                 da.Dispose();
@@ -444,7 +442,7 @@ namespace iNetNetAUTH
 											colname="DeleteStatus";
 											break;
 									}
-									columns=columns+"<"+colname.Trim()+">"+ds.Rows[0][nIndex].ToString().Trim()+"</"+colname.Trim()+">";
+									columns=columns+"<"+colname.Trim()+">"+System.Security.SecurityElement.Escape(ds.Rows[0][nIndex].ToString().Trim())+"</"+colname.Trim()+">";
 								}
 								sAuthenticateUser="<Response>"+columns.Trim()+"</Response>";
 							}
@@ -876,6 +874,18 @@ namespace iNetNetAUTH
 			catch (Exception ee) 
 			{
 				sqlDataTable.Clear();
+				if(sqlDataTable.Columns.Count ==0)
+				{
+					sqlDataTable.Columns.Add("nLogonStatus", typeof(int));
+					sqlDataTable.Columns.Add("sSessionId", typeof(string));
+					sqlDataTable.Columns.Add("nLogonStatusCode", typeof(int));
+					sqlDataTable.Columns.Add("sGroupId", typeof(string));
+					sqlDataTable.Columns.Add("nExpiryDays", typeof(int));
+					sqlDataTable.Columns.Add("sLogonMessage", typeof(string));
+					sqlDataTable.Columns.Add("nLastLogonTime", typeof(DateTime));
+					sqlDataTable.Columns.Add("nLoginAllowed", typeof(int));
+					sqlDataTable.Columns.Add("nStatus", typeof(int));
+				}
 				DataRow dtRw = sqlDataTable.NewRow(); 
 				dtRw["nLogonStatus"] = 0; 
 				dtRw["sSessionId"] = ""; 
@@ -943,10 +953,11 @@ namespace iNetNetAUTH
 							{
 								sqlDataTable .Clear();
 
-								sSqlCmd="Exec stp_NetNetLiteUserAuthentication @strTransactionID, @strSessionId, 1 ";
+								sSqlCmd="Exec stp_NetNetLiteUserAuthentication @strTransactionID, @strSessionId,@strMemberID, 1 ";
 								SqlDataAdapter dtAdapter =new SqlDataAdapter (sSqlCmd,sqlDBConn);
 								dtAdapter.SelectCommand.Parameters.Add("@strTransactionID", SqlDbType.VarChar).Value = strTransactionID.Trim();
 								dtAdapter.SelectCommand.Parameters.Add("@strSessionId", SqlDbType.VarChar).Value = strSessionId.Trim();
+								dtAdapter.SelectCommand.Parameters.Add("@strMemberID", SqlDbType.VarChar).Value = strMemberID ?? "";
 								dtAdapter.Fill(sqlDataTable);
 								dtAdapter.Dispose();
 
@@ -983,6 +994,18 @@ namespace iNetNetAUTH
 			catch (Exception ee) 
 			{
 				sqlDataTable.Clear();
+				if(sqlDataTable.Columns.Count ==0)
+				{
+					sqlDataTable.Columns.Add("nLogonStatus", typeof(int));
+					sqlDataTable.Columns.Add("sSessionId", typeof(string));
+					sqlDataTable.Columns.Add("nLogonStatusCode", typeof(int));
+					sqlDataTable.Columns.Add("sGroupId", typeof(string));
+					sqlDataTable.Columns.Add("nExpiryDays", typeof(int));
+					sqlDataTable.Columns.Add("sLogonMessage", typeof(string));
+					sqlDataTable.Columns.Add("nLastLogonTime", typeof(DateTime));
+					sqlDataTable.Columns.Add("nLoginAllowed", typeof(int));
+					sqlDataTable.Columns.Add("nStatus", typeof(int));
+				}
 				DataRow dtRw = sqlDataTable.NewRow(); 
 				dtRw["nLogonStatus"] = 0; 
 				dtRw["sSessionId"] = ""; 

@@ -1,6 +1,7 @@
 using System;
 using System.Data;
 using System.IO;
+using System.Xml.Linq;
 using Xunit;
 
 namespace iNetNetAUTH.Tests
@@ -25,6 +26,7 @@ namespace iNetNetAUTH.Tests
             Assert.Equal(Failure, objUtility.SessionValidate("u1", "s1", "g2"));
 
             Assert.StartsWith("<Response><Code>10001</Code><Message>", new ClsNetNetUtility(Unreachable).SessionValidate("u1", "s1"));
+            Assert.Equal(Success, objUtility.SessionValidate("u1", "s1")); // another instance's connection leaves this one's alone
         }
 
         [Fact]
@@ -84,7 +86,9 @@ namespace iNetNetAUTH.Tests
         [Fact]
         public void OdinLogonUnpacksTheStoredPasswordAndValidatesItByCategory()
         {
-            OdinUsers(OdinUser("u4", "g1", "pw4", 4), OdinUser("u5", "g2", "pw5", 5));
+            object[] objMarkupUser = OdinUser("u6", "g2", "pw6", 5);
+            objMarkupUser[4 + Array.IndexOf(DetailColumns, "DealerName")] = "Shah & Sons <Retail>";
+            OdinUsers(OdinUser("u4", "g1", "pw4", 4), OdinUser("u5", "g2", "pw5", 5), objMarkupUser);
             ClsNetNetUtility objUtility = new ClsNetNetUtility(ConnectionString);
             const string Wrong = "<Response><Message>Incorrect Login ID/Password</Message></Response>";
 
@@ -92,6 +96,13 @@ namespace iNetNetAUTH.Tests
             Assert.Equal(Wrong, objUtility.AuthenticateUser("u4", "pw5", "", "ODIN"));
             Assert.Equal("<Response><Message>Logon success</Message>" + DetailXml("u5") + "</Response>", objUtility.AuthenticateUser("u5", "pw5", "", "ODIN"));
             Assert.Equal(Wrong, objUtility.AuthenticateUser("u5", "pw4", "", "ODIN"));
+            Assert.Equal("Shah & Sons <Retail>", XElement.Parse(objUtility.AuthenticateUser("u6", "pw6", "", "ODIN")).Element("DealerName").Value);
+
+            int nPasswordWrites = 0;
+            dsData.Tables["Users"].ColumnChanged += (objSender, e) => nPasswordWrites += e.Column.ColumnName == "Col169" ? 1 : 0;
+            Assert.StartsWith("<Response><Message>New Password Changed Successfully</Message>", objUtility.AuthenticateUser("u4", "pw4", "new4", "ODIN"));
+            Assert.StartsWith("<Response><Message>New Password Changed Successfully</Message>", objUtility.AuthenticateUser("u5", "pw5", "new5", "ODIN"));
+            Assert.Equal(2, nPasswordWrites); // each validate procedure runs once a logon
         }
 
         [Fact]
@@ -123,6 +134,10 @@ namespace iNetNetAUTH.Tests
             dtAnswer = objUtility.NetNetLiteAuthentication("LOGON|u1|t2", strQueue, "t2", "s1", 3, "N", "m1");
             Assert.Equal("No response from the server", dtAnswer.Rows[0]["sLogonMessage"]);
             Assert.Equal(2, Directory.GetFiles(strQueue).Length);
+
+            ClsNetNetUtility objDown = new ClsNetNetUtility(Unreachable);
+            foreach (DataTable dtFailed in new[] { objDown.NetNetLiteAuthentication("LOGON", strQueue, "t1", "s1", 1, "N"), objDown.NetNetLiteAuthentication("LOGON", strQueue, "t1", "s1", 1, "N", "m1") })
+                Assert.StartsWith("System.Data.SqlClient.SqlException", dtFailed.Rows[0]["sLogonMessage"].ToString());
         }
     }
 }
