@@ -96,12 +96,13 @@ namespace iNetNetAUTH.Tests
             Assert.Equal(Wrong, objUtility.AuthenticateUser("u4", "pw5", "", "ODIN"));
             Assert.Equal("<Response><Message>Logon success</Message>" + DetailXml("u5") + "</Response>", objUtility.AuthenticateUser("u5", "pw5", "", "ODIN"));
             Assert.Equal(Wrong, objUtility.AuthenticateUser("u5", "pw4", "", "ODIN"));
-            Assert.Equal("Shah & Sons <Retail>", XElement.Parse(objUtility.AuthenticateUser("u6", "pw6", "", "ODIN")).Element("DealerName").Value);
 
             int nPasswordWrites = 0;
             dsData.Tables["Users"].ColumnChanged += (objSender, e) => nPasswordWrites += e.Column.ColumnName == "Col169" ? 1 : 0;
             Assert.StartsWith("<Response><Message>New Password Changed Successfully</Message>", objUtility.AuthenticateUser("u4", "pw4", "new4", "ODIN"));
-            Assert.StartsWith("<Response><Message>New Password Changed Successfully</Message>", objUtility.AuthenticateUser("u5", "pw5", "new5", "ODIN"));
+            XElement objAnswer = XElement.Parse(objUtility.AuthenticateUser("u6", "pw6", "new6", "ODIN"));
+            Assert.Equal("New Password Changed Successfully", objAnswer.Element("Message").Value);
+            Assert.Equal("Shah & Sons <Retail>", objAnswer.Element("DealerName").Value);
             Assert.Equal(2, nPasswordWrites); // each validate procedure runs once a logon
         }
 
