@@ -58,7 +58,7 @@ namespace iNetNetAUTH
 			finally
 			{
 				myCommand.Dispose(); 
-				if(myConnection.State !=0)
+				if(myConnection.State !=ConnectionState.Closed)
 				{
 					myConnection.Close();
 				}
@@ -96,7 +96,7 @@ namespace iNetNetAUTH
 			finally
 			{
 				myCommand.Dispose(); 
-				if(myConnection.State !=0)
+				if(myConnection.State !=ConnectionState.Closed)
 				{
 					myConnection.Close();
 				}
@@ -316,7 +316,7 @@ namespace iNetNetAUTH
                                 cmd.Parameters.Add("@sUserId", SqlDbType.VarChar).Value = sUserID.Trim();
                                 cmd.Parameters.Add("@sPassword", SqlDbType.VarChar).Value = sPassword.Trim();
                                 cmd.Parameters.Add("@sNewPassword", SqlDbType.VarChar).Value = sNewPassword.Trim();
-                                cmd.Parameters.Add("@sPasswordFromDB", SqlDbType.VarChar).Value = sDBPass.Trim().Trim();
+                                cmd.Parameters.Add("@sPasswordFromDB", SqlDbType.VarChar).Value = sDBPass.Trim();
                                 if (sPlazaMode != "OFF")
                                 {
                                     cmd.Parameters.Add("@sGroupId", SqlDbType.VarChar).Value = sGroupId.Trim();
@@ -334,7 +334,7 @@ namespace iNetNetAUTH
                                 cmd.Parameters.Add("@sUserId", SqlDbType.VarChar).Value = sUserID.Trim();
                                 cmd.Parameters.Add("@sPassword", SqlDbType.VarChar).Value = sPassword.Trim();
                                 cmd.Parameters.Add("@sNewPassword", SqlDbType.VarChar).Value = sNewPassword.Trim();
-                                cmd.Parameters.Add("@sPasswordFromDB", SqlDbType.VarChar).Value = sDBPass.Trim().Trim();
+                                cmd.Parameters.Add("@sPasswordFromDB", SqlDbType.VarChar).Value = sDBPass.Trim();
                                 cmd.Parameters.Add("@nCategory", SqlDbType.Int).Value = nDealerCategory;
                                 SqlDataAdapter da = new SqlDataAdapter(cmd);
                                 da.Fill(ds);
@@ -472,7 +472,7 @@ namespace iNetNetAUTH
 			finally
 			{
 				myCommand.Dispose(); 
-				if(myConnection.State !=0)
+				if(myConnection.State !=ConnectionState.Closed)
 				{
 					myConnection.Close();
 				}
@@ -507,7 +507,7 @@ namespace iNetNetAUTH
 			}
 			finally
 			{
-				if(objDBConn.State!=0)
+				if(objDBConn.State!=ConnectionState.Closed)
 				{
 					objDBConn.Close();
 				}
@@ -540,7 +540,7 @@ namespace iNetNetAUTH
 			finally
 			{
 				myCommand.Dispose(); 
-				if(myConnection.State !=0)
+				if(myConnection.State !=ConnectionState.Closed)
 				{
 					myConnection.Close();
 				}
@@ -578,7 +578,7 @@ namespace iNetNetAUTH
 			finally
 			{
 				myCommand.Dispose(); 
-				if(myConnection.State !=0)
+				if(myConnection.State !=ConnectionState.Closed)
 				{
 					myConnection.Close();
 				}
@@ -618,7 +618,7 @@ namespace iNetNetAUTH
 			finally
 			{
 				myCommand.Dispose(); 
-				if(myConnection.State !=0)
+				if(myConnection.State !=ConnectionState.Closed)
 				{
 					myConnection.Close();
 				}
@@ -658,7 +658,7 @@ namespace iNetNetAUTH
 			finally
 			{
 				myCommand.Dispose(); 
-				if(myConnection.State !=0)
+				if(myConnection.State !=ConnectionState.Closed)
 				{
 					myConnection.Close();
 				}
@@ -697,7 +697,7 @@ namespace iNetNetAUTH
 			finally
 			{
 				myCommand.Dispose(); 
-				if(myConnection.State !=0)
+				if(myConnection.State !=ConnectionState.Closed)
 				{
 					myConnection.Close();
 				}
@@ -736,7 +736,7 @@ namespace iNetNetAUTH
 			finally
 			{
 				myCommand.Dispose(); 
-				if(myConnection.State !=0)
+				if(myConnection.State !=ConnectionState.Closed)
 				{
 					myConnection.Close();
 				}
@@ -775,7 +775,7 @@ namespace iNetNetAUTH
 			finally
 			{
 				myCommand.Dispose(); 
-				if(myConnection.State !=0)
+				if(myConnection.State !=ConnectionState.Closed)
 				{
 					myConnection.Close();
 				}
@@ -901,7 +901,7 @@ namespace iNetNetAUTH
 			finally
 			{
 				sqlDBCmd.Dispose(); 
-				if(sqlDBConn.State !=0)
+				if(sqlDBConn.State !=ConnectionState.Closed)
 				{
 					sqlDBConn.Close();
 				}
@@ -1021,7 +1021,7 @@ namespace iNetNetAUTH
 			finally
 			{
 				sqlDBCmd.Dispose(); 
-				if(sqlDBConn.State !=0)
+				if(sqlDBConn.State !=ConnectionState.Closed)
 				{
 					sqlDBConn.Close();
 				}
