@@ -305,7 +305,7 @@ namespace iNetNetAUTH
                 objUser = new UserInfo();
                 dsUserInfo = new DataSet();
                 int RetVal = 0;
-                string hashKey = "";
+                string sErrorMsg = "";
 
                 if (ConfigParams.USERINFO_FLAG == "ON")
                 {
@@ -515,7 +515,7 @@ namespace iNetNetAUTH
                         // stp_getActiveOC names the active user. Only the first row's sUserId is
                         // used, and an empty result leaves it as "". If the result holds no table,
                         // Tables[0] throws and the method returns null.
-                        DataSet lds = DF.ExecuteDataSet("stp_getActiveOC", ref RetVal, ref hashKey);
+                        DataSet lds = DF.ExecuteDataSet("stp_getActiveOC", ref RetVal, ref sErrorMsg);
                         if (lds.Tables[0].Rows.Count != 0)
                         {
                             _activeOdinUser = lds.Tables[0].Rows[0]["sUserId"].ToString();
@@ -526,7 +526,7 @@ namespace iNetNetAUTH
                         // The user id is trimmed and its single quotes are doubled so that it
                         // stays inside the quoted literal. For example, O'Neil becomes 'O''Neil'.
                         // The second argument is passed as '' because this overload has no group.
-                        dsUserInfo = DF.ExecuteDataSet("Exec stp_GetDietOdinConfiguration '" + strUserId.Trim().Replace("'", "''") + "','','" + _activeOdinUser.Replace("'", "''") + "'", ref RetVal, ref hashKey);
+                        dsUserInfo = DF.ExecuteDataSet("Exec stp_GetDietOdinConfiguration '" + strUserId.Trim().Replace("'", "''") + "','','" + _activeOdinUser.Replace("'", "''") + "'", ref RetVal, ref sErrorMsg);
                         DF.CloseConnection();
                         // With no matching row, the object returned has only its "" defaults, with
                         // no DealerId set.
@@ -988,7 +988,7 @@ namespace iNetNetAUTH
                 objUser = new UserInfo();
                 dsUserInfo = new DataSet();
                 int RetVal = 0;
-                string hashKey = "";
+                string sErrorMsg = "";
 
                 if (ConfigParams.USERINFO_FLAG == "ON")
                 {
@@ -1389,7 +1389,7 @@ namespace iNetNetAUTH
 
                         string _activeOdinUser = string.Empty;
                         DF = new GenericDBManipulation.DataFetcher(hsConStrings["ODINCONNECT"].ToString());
-                        DataSet lds = DF.ExecuteDataSet("stp_getActiveOC", ref RetVal, ref hashKey);
+                        DataSet lds = DF.ExecuteDataSet("stp_getActiveOC", ref RetVal, ref sErrorMsg);
                         if (lds.Tables[0].Rows.Count != 0)
                         {
                             _activeOdinUser = lds.Tables[0].Rows[0]["sUserId"].ToString();
@@ -1401,7 +1401,7 @@ namespace iNetNetAUTH
                         // Both the user id and the group are trimmed and quote-doubled before
                         // being placed in the literal. The active user from stp_getActiveOC is
                         // quote-doubled but not trimmed.
-                        dsUserInfo = DF.ExecuteDataSet("Exec stp_GetDietOdinConfiguration '" + strUserId.Trim().Replace("'", "''") + "', '" + strGroupId.Trim().Replace("'", "''") + "','" + _activeOdinUser.Replace("'", "''") + "'", ref RetVal, ref hashKey);
+                        dsUserInfo = DF.ExecuteDataSet("Exec stp_GetDietOdinConfiguration '" + strUserId.Trim().Replace("'", "''") + "', '" + strGroupId.Trim().Replace("'", "''") + "','" + _activeOdinUser.Replace("'", "''") + "'", ref RetVal, ref sErrorMsg);
                         DF.CloseConnection();
                         if (dsUserInfo.Tables[0].Rows.Count > 0)
                         {
